@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class AudioForParticles : MonoBehaviour
+{ 
+	
+	void Awake ()
+	{
+		AudioSource audio = gameObject.GetComponent<AudioSource>();
+		GameController.FXController.PlaySound(audio, audio.clip);
+	}
+}

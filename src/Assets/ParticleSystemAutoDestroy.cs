@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class ParticleSystemAutoDestroy : MonoBehaviour {
+	
+	void Awake ()
+	{
+		Destroy(gameObject, particleSystem.duration);
+	}
+}
