@@ -91,7 +91,7 @@ public class CommonLibrary : MonoBehaviour
     /// <param name="metalToSpent">How much metal was spent</param>
     public void SpentMetal(float metalToSpent)
     {
-        metal += metalToSpent;
+        metal -= metalToSpent;
     }
 
     /// <summary>

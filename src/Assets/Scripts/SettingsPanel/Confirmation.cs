@@ -16,8 +16,8 @@ public class Confirmation : MonoBehaviour
 		Time.timeScale = 1;
 		if(GameController.FXController.gameObject.activeSelf)
 		{
-			GameController.FXController.SoundVolume = PlayerPrefs.GetFloat("SoundVolume");
-			GameController.FXController.MusicVolume = PlayerPrefs.GetFloat("MusicVolume");
+			GameController.FXController.SoundVolume = PlayerPrefs.GetFloat("SoundVolume", 1);
+			GameController.FXController.MusicVolume = PlayerPrefs.GetFloat("MusicVolume", 0.8f);
 		}
 	}
 
