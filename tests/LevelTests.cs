@@ -28,7 +28,6 @@ public class LevelTests
 		Assert.Equal(1, PlayerPrefs.GetInt("Level"));
 		Assert.Equal(1, GameController.Difficulty);
 		Assert.Equal(new[] { corpse }, Units.Corpses);
-		Assert.Equal(2, GameObject.FindGameObjectsWithTag("DefendersDestPoint").Length);
 		Host.Wait(1);
 		Assert.Equal("Hold out until the time runs out\nNo defeat condition", UI.ConditionsPresenter.text);
 		Assert.Empty(GameObject.FindGameObjectsWithTag("DefendersDestPoint"));
@@ -41,11 +40,11 @@ public class LevelTests
 	{
 		Play.Load(c => c.WinCondition = WinConditions.DestroyEnemies);
 		Assert.Equal("11", UI.SurvivalTimer.text);
-		Host.Wait(4.9f);
+		Host.Wait(4.8f);
 		Assert.Empty(Units.Attackers);
 		Host.Wait(0.2f);
 		Assert.Single(Units.Attackers);
-		Host.Wait(8);
+		Host.Wait(8.1f);
 		Assert.Equal(3, Units.Attackers.Count);
 	}
 

@@ -12,7 +12,7 @@ using Xunit;
 public static class Play
 {
 	/// <summary>
-	/// Loads Level1 with fresh prefs and fixed randomness, after the given changes to its scene
+	/// Loads Level1 with fresh prefs and fixed randomness, after the given changes to its scene, and plays its first frame
 	/// </summary>
 	public static void Load(Action<CommonLibrary> change = null)
 	{
@@ -28,6 +28,7 @@ public static class Play
 			}
 		});
 		Application.LoadLevel("Level1");
+		Host.Frame();
 	}
 
 	public static T Find<T>(string name) where T : Component
