@@ -62,7 +62,6 @@ namespace UnityEngine
 	{
 		public Collider collider;
 		public Vector3 point;
-		public float distance;
 	}
 
 	public static class Physics
@@ -104,7 +103,7 @@ namespace UnityEngine
 				if (!inside && near <= far)
 				{
 					nearest = near;
-					hitInfo = new RaycastHit { collider = collider, point = origin + direction * near, distance = near };
+					hitInfo = new RaycastHit { collider = collider, point = origin + direction * near };
 				}
 			}
 			return !(hitInfo.collider is null);

@@ -244,12 +244,9 @@ namespace UnityEngine
 			building = true;
 			levels[index].Value();
 			building = false;
-			foreach (GameObject obj in scene.ToArray())
+			foreach (Component component in scene.ToArray().SelectMany(g => g.components.ToArray()).ToArray())
 			{
-				foreach (Component component in obj.components.ToArray().Where(c => obj.activeInHierarchy))
-				{
-					Wake(component);
-				}
+				Wake(component);
 			}
 		}
 
@@ -261,6 +258,10 @@ namespace UnityEngine
 
 		private static void Wake(Component component)
 		{
+			if (component.destroyed || !component.gameObject.activeInHierarchy)
+			{
+				return;
+			}
 			if (!component.awakened)
 			{
 				component.awakened = true;

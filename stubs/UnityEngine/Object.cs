@@ -265,11 +265,6 @@ namespace UnityEngine
 		{
 			return gameObject.GetComponent<T>();
 		}
-
-		public override string ToString()
-		{
-			return gameObject.name;
-		}
 	}
 
 	public class Transform : Component
