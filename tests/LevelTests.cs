@@ -55,10 +55,10 @@ public class LevelTests
 		Host.Wait(56.5f);
 		// 3 of the first wave, then 40, 48, 52 and 55 seconds: delays of 8, 4, then 3 instead of 2
 		Assert.Equal(7, Units.Attackers.Count);
-		Host.Wait(7.6f);
+		Host.Wait(7.8f);
 		Assert.Equal(10, Units.Attackers.Count);
 		Assert.True(Vector3.Distance(Units.Attackers.Last().transform.position, new Vector3(400, 0, 290)) < 10);
-		Host.Wait(76);
+		Host.Wait(75.8f);
 		Assert.Equal(14, Units.Attackers.Count);
 		Assert.Equal(11, GameController.SpawnController.EnemiesRemain);
 	}

@@ -134,6 +134,19 @@ public class UnitTests
 	}
 
 	[Fact]
+	public void NormalOrderChasesAnEnemyThatOnlyTheRadarFinds()
+	{
+		Play.Load();
+		Defender tank = Play.Buy("BuyTank");
+		Host.Wait(5);
+		Unit raider = Play.Spawn(0, tank.transform.position.x - 280, tank.transform.position.z);
+		raider.GetComponent<NavMeshAgent>().enabled = false;
+		Assert.Null(tank.unit.GetNerestVisibleEnemy(Units.Attackers));
+		Host.Wait(20);
+		Assert.True(raider.Health < 60);
+	}
+
+	[Fact]
 	public void GuardHoldsItsPointAgainstEnemiesBeyondItsRadius()
 	{
 		Play.Load();

@@ -19,7 +19,7 @@ namespace UnityEngine
 		internal static readonly List<GameObject> scene = new List<GameObject>();
 		internal static readonly List<KeyValuePair<string, Action>> levels = new List<KeyValuePair<string, Action>>();
 		private static readonly List<Routine> routines = new List<Routine>();
-		private static readonly List<KeyValuePair<Object, float>> doomed = new List<KeyValuePair<Object, float>>();
+		private static readonly List<KeyValuePair<Object, double>> doomed = new List<KeyValuePair<Object, double>>();
 		private static readonly Dictionary<Tuple<Type, string>, MethodInfo> methods = new Dictionary<Tuple<Type, string>, MethodInfo>();
 		private static HashSet<Tuple<Collider, Collider>> touching = new HashSet<Tuple<Collider, Collider>>();
 		private static bool building;
@@ -31,7 +31,7 @@ namespace UnityEngine
 		{
 			public MonoBehaviour Owner;
 			public IEnumerator Body;
-			public float Time;
+			public double Time;
 			public int Frame;
 		}
 
@@ -103,8 +103,7 @@ namespace UnityEngine
 			inFrame = true;
 			frame++;
 			Time.deltaTime = Step * Time.timeScale;
-			Time.time += Time.deltaTime;
-			Time.timeSinceLevelLoad += Time.deltaTime;
+			Time.clock += Time.deltaTime;
 			foreach (MonoBehaviour behaviour in Running().Where(b => !b.started))
 			{
 				behaviour.started = true;
@@ -126,11 +125,11 @@ namespace UnityEngine
 			{
 				Send(behaviour, "Update");
 			}
-			foreach (Routine routine in routines.ToArray().Where(r => r.Frame < frame && r.Time <= Time.time))
+			foreach (Routine routine in routines.ToArray().Where(r => r.Frame < frame && r.Time <= Time.clock))
 			{
 				Resume(routine);
 			}
-			for (List<Object> due; (due = doomed.Where(d => d.Value <= Time.time).Select(d => d.Key).ToList()).Count > 0;)
+			for (List<Object> due; (due = doomed.Where(d => d.Value <= Time.clock).Select(d => d.Key).ToList()).Count > 0;)
 			{
 				doomed.RemoveAll(d => due.Contains(d.Key));
 				foreach (Object obj in due)
@@ -190,7 +189,7 @@ namespace UnityEngine
 		{
 			if (!(obj is null))
 			{
-				doomed.Add(new KeyValuePair<Object, float>(obj, Time.time + delay));
+				doomed.Add(new KeyValuePair<Object, double>(obj, Time.clock + delay));
 			}
 		}
 
@@ -240,7 +239,7 @@ namespace UnityEngine
 			touching.Clear();
 			Application.loadedLevel = index;
 			Application.loadedLevelName = levels[index].Key;
-			Time.timeSinceLevelLoad = 0;
+			Time.levelLoaded = Time.clock;
 			building = true;
 			levels[index].Value();
 			building = false;
@@ -295,7 +294,7 @@ namespace UnityEngine
 				return;
 			}
 			var wait = routine.Body.Current as WaitForSeconds;
-			routine.Time = Time.time + (wait == null ? 0 : wait.seconds);
+			routine.Time = Time.clock + (wait == null ? 0 : wait.seconds);
 			routine.Frame = frame;
 		}
 

@@ -33,9 +33,18 @@ namespace UnityEngine
 			get { return Host.Step; }
 		}
 
-		public static float time { get; internal set; }
+		internal static double clock;
+		internal static double levelLoaded;
 
-		public static float timeSinceLevelLoad { get; internal set; }
+		public static float time
+		{
+			get { return (float)clock; }
+		}
+
+		public static float timeSinceLevelLoad
+		{
+			get { return (float)(clock - levelLoaded); }
+		}
 	}
 
 	public static class Application
