@@ -135,9 +135,12 @@ namespace UnityEngine
 			get { return target ?? transform.position; }
 		}
 
+		/// <summary>
+		/// The path is a straight line, so it ends at the destination
+		/// </summary>
 		public Vector3 pathEndPosition
 		{
-			get { return target ?? transform.position; }
+			get { return destination; }
 		}
 
 		public bool SetDestination(Vector3 target)

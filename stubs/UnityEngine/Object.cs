@@ -46,8 +46,8 @@ namespace UnityEngine
 
 		public static Object Instantiate(Object original)
 		{
-			GameObject source = original as GameObject ?? ((Component)original).gameObject;
-			return Instantiate(original, source.transform.position, source.transform.rotation);
+			Transform source = Owner(original).transform;
+			return Instantiate(original, source.position, source.rotation);
 		}
 
 		/// <summary>
@@ -55,9 +55,8 @@ namespace UnityEngine
 		/// </summary>
 		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
 		{
-			GameObject source = original as GameObject ?? ((Component)original).gameObject;
 			var copies = new Dictionary<Object, Object>();
-			GameObject copy = source.Clone(copies);
+			GameObject copy = Owner(original).Clone(copies);
 			foreach (KeyValuePair<Object, Object> pair in copies)
 			{
 				if (pair.Key is Component && !(pair.Key is Transform))
@@ -124,6 +123,11 @@ namespace UnityEngine
 				return result;
 			}
 			return value;
+		}
+
+		private static GameObject Owner(Object obj)
+		{
+			return obj as GameObject ?? ((Component)obj).gameObject;
 		}
 
 		private static bool Alive(Object o)
