@@ -225,6 +225,7 @@ public static class Level1
 		var agent = obj.AddComponent<NavMeshAgent>();
 		agent.speed = speed;
 		agent.stoppingDistance = stoppingDistance;
+		agent.radius = obj.GetComponent<CapsuleCollider>().radius;
 		return obj;
 	}
 

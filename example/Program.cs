@@ -12,6 +12,7 @@ public static class Program
 	{
 		Level1.Register();
 		Application.LoadLevel("Level1");
+		Host.Frame();
 		Show();
 		string line;
 		while ((line = Console.ReadLine()) != null)

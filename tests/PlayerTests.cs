@@ -30,6 +30,24 @@ public class PlayerTests
 	}
 
 	[Fact]
+	public void TwoTanksBoughtAtOneSpawnPointKeepApartAndBothHoldOffTheFirstWave()
+	{
+		Play.Load(c =>
+		{
+			GameObject[] points = GameObject.FindGameObjectsWithTag("DefendersSpawnPoint");
+			points[1].transform.position = points[0].transform.position;
+		});
+		Unit first = Play.Buy("BuyTank").unit, second = Play.Buy("BuyTank", "Slot2").unit;
+		Host.Wait(15);
+		Vector3 apart = first.transform.position - second.transform.position;
+		apart.y = 0;
+		Assert.InRange(apart.magnitude, 19.99f, 21);
+		Host.Wait(20);
+		Assert.Empty(GameController.AllUnits.Attackers);
+		Assert.True(first != null && second != null);
+	}
+
+	[Fact]
 	public void AFactoryEntryIsDisabledWhenTheMetalIsShort()
 	{
 		Play.Load();

@@ -1,5 +1,6 @@
 // Stand-in for the Unity engine's built-in components: colliders and Physics on axis-aligned boxes, NavMeshAgent
-// moving straight at its speed, the orthographic Camera, and audio, animation, particles and renderers as plain data.
+// moving straight at its speed and keeping apart from the other agents, the orthographic Camera, and audio,
+// animation, particles and renderers as plain data.
 using System;
 using System.Collections.Generic;
 
@@ -114,6 +115,7 @@ namespace UnityEngine
 	{
 		public float speed = 3.5f;
 		public float stoppingDistance;
+		public float radius = 0.5f;
 		public int avoidancePriority = 50;
 		private Vector3? target;
 		private bool moving;
@@ -158,9 +160,10 @@ namespace UnityEngine
 		}
 
 		/// <summary>
-		/// A step straight to the destination on the ground, facing the way; stops inside the stopping distance
+		/// A step straight to the destination on the ground, facing the way; stops inside the stopping distance.
+		/// Then the avoidance: the agent ends the step no closer to the other agents than their two radii
 		/// </summary>
-		internal void Move(float deltaTime)
+		internal void Move(float deltaTime, NavMeshAgent[] agents)
 		{
 			Vector3 way = moving ? target.Value - transform.position : Vector3.zero;
 			way.y = 0;
@@ -169,11 +172,36 @@ namespace UnityEngine
 			{
 				moving = false;
 				velocity = Vector3.zero;
+			}
+			else
+			{
+				velocity = way / distance * speed;
+				transform.position += way / distance * Mathf.Clamp(speed * deltaTime, 0, distance);
+				transform.rotation = Quaternion.LookRotation(way);
+			}
+			foreach (NavMeshAgent other in agents)
+			{
+				KeepApart(other);
+			}
+		}
+
+		/// <summary>
+		/// Pushes two agents on the ground to their two radii apart: the one with the higher avoidancePriority value
+		/// gives way, each half of it when the values are equal
+		/// </summary>
+		private void KeepApart(NavMeshAgent other)
+		{
+			Vector3 apart = transform.position - other.transform.position;
+			apart.y = 0;
+			float overlap = radius + other.radius - apart.magnitude;
+			if (other == this || overlap <= 0)
+			{
 				return;
 			}
-			velocity = way / distance * speed;
-			transform.position += way / distance * Mathf.Clamp(speed * deltaTime, 0, distance);
-			transform.rotation = Quaternion.LookRotation(way);
+			Vector3 away = apart == Vector3.zero ? Vector3.forward : apart.normalized;
+			float share = avoidancePriority == other.avoidancePriority ? 0.5f : avoidancePriority > other.avoidancePriority ? 1 : 0;
+			transform.position += away * overlap * share;
+			other.transform.position -= away * overlap * (1 - share);
 		}
 	}
 

@@ -115,9 +115,10 @@ namespace UnityEngine
 				{
 					Send(behaviour, "FixedUpdate");
 				}
-				foreach (NavMeshAgent agent in Object.FindObjectsOfType<NavMeshAgent>().Where(a => a.enabled))
+				NavMeshAgent[] agents = Object.FindObjectsOfType<NavMeshAgent>().Where(a => a.enabled).ToArray();
+				foreach (NavMeshAgent agent in agents)
 				{
-					agent.Move(Time.deltaTime);
+					agent.Move(Time.deltaTime, agents);
 				}
 				Triggers();
 			}
