@@ -160,10 +160,9 @@ namespace UnityEngine
 		}
 
 		/// <summary>
-		/// A step straight to the destination on the ground, facing the way; stops inside the stopping distance.
-		/// Then the avoidance: the agent ends the step no closer to the other agents than their two radii
+		/// A step straight to the destination on the ground, facing the way; stops inside the stopping distance
 		/// </summary>
-		internal void Move(float deltaTime, NavMeshAgent[] agents)
+		internal void Move(float deltaTime)
 		{
 			Vector3 way = moving ? target.Value - transform.position : Vector3.zero;
 			way.y = 0;
@@ -172,16 +171,29 @@ namespace UnityEngine
 			{
 				moving = false;
 				velocity = Vector3.zero;
+				return;
 			}
-			else
+			velocity = way / distance * speed;
+			transform.position += way / distance * Mathf.Clamp(speed * deltaTime, 0, distance);
+			transform.rotation = Quaternion.LookRotation(way);
+		}
+
+		/// <summary>
+		/// The avoidance after the agents' steps: pushes apart those closer than their two radii, until none are
+		/// </summary>
+		internal static void KeepApart(NavMeshAgent[] agents)
+		{
+			bool pushed = true;
+			for (int pass = 0; pass < 50 && pushed; pass++)
 			{
-				velocity = way / distance * speed;
-				transform.position += way / distance * Mathf.Clamp(speed * deltaTime, 0, distance);
-				transform.rotation = Quaternion.LookRotation(way);
-			}
-			foreach (NavMeshAgent other in agents)
-			{
-				KeepApart(other);
+				pushed = false;
+				for (int i = 0; i < agents.Length; i++)
+				{
+					for (int j = i + 1; j < agents.Length; j++)
+					{
+						pushed |= agents[i].KeepApart(agents[j]);
+					}
+				}
 			}
 		}
 
@@ -189,19 +201,20 @@ namespace UnityEngine
 		/// Pushes two agents on the ground to their two radii apart: the one with the higher avoidancePriority value
 		/// gives way, each half of it when the values are equal
 		/// </summary>
-		private void KeepApart(NavMeshAgent other)
+		private bool KeepApart(NavMeshAgent other)
 		{
 			Vector3 apart = transform.position - other.transform.position;
 			apart.y = 0;
 			float overlap = radius + other.radius - apart.magnitude;
-			if (other == this || overlap <= 0)
+			if (overlap <= 0.001f)
 			{
-				return;
+				return false;
 			}
 			Vector3 away = apart == Vector3.zero ? Vector3.forward : apart.normalized;
 			float share = avoidancePriority == other.avoidancePriority ? 0.5f : avoidancePriority > other.avoidancePriority ? 1 : 0;
 			transform.position += away * overlap * share;
 			other.transform.position -= away * overlap * (1 - share);
+			return true;
 		}
 	}
 

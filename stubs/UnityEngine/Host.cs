@@ -118,8 +118,9 @@ namespace UnityEngine
 				NavMeshAgent[] agents = Object.FindObjectsOfType<NavMeshAgent>().Where(a => a.enabled).ToArray();
 				foreach (NavMeshAgent agent in agents)
 				{
-					agent.Move(Time.deltaTime, agents);
+					agent.Move(Time.deltaTime);
 				}
+				NavMeshAgent.KeepApart(agents);
 				Triggers();
 			}
 			foreach (MonoBehaviour behaviour in Running())
