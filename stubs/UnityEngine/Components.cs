@@ -210,7 +210,8 @@ namespace UnityEngine
 			{
 				return false;
 			}
-			Vector3 away = apart == Vector3.zero ? Vector3.forward : apart.normalized;
+			Vector3 away = apart.normalized;
+			away = away == Vector3.zero ? Vector3.forward : away;
 			float share = avoidancePriority == other.avoidancePriority ? 0.5f : avoidancePriority > other.avoidancePriority ? 1 : 0;
 			transform.position += away * overlap * share;
 			other.transform.position -= away * overlap * (1 - share);
