@@ -205,6 +205,11 @@ public class PlayerTests
 			Host.Wait(1.02f);
 			Assert.NotSame(track, music.clip);
 		}
+		AudioClip only = music.clip;
+		GameController.FXController.MusicTracks = new[] { only };
+		Host.Wait(1.02f);
+		Assert.Same(only, music.clip);
+		Assert.True(music.isPlaying);
 	}
 
 	[Fact]

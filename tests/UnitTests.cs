@@ -258,5 +258,16 @@ public class UnitTests
 		Assert.True(stray.GetComponent<MeshRenderer>().enabled);
 		Host.Wait(0.4f);
 		Assert.True(stray == null);
+		Unit first = Play.Spawn(0, at.x - 400, at.z), second = Play.Spawn(0, at.x - 400, at.z + 60);
+		first.GetComponent<NavMeshAgent>().enabled = false;
+		second.GetComponent<NavMeshAgent>().enabled = false;
+		Bullet hit = ((GameObject)Object.Instantiate(shell, first.transform.position + first.ColliderCenter, Quaternion.identity)).GetComponent<Bullet>();
+		hit.Owner = tank;
+		hit.Damage = 25;
+		Host.Frame();
+		Assert.Equal(35, first.Health);
+		second.transform.position = hit.transform.position;
+		Host.Frame();
+		Assert.Equal(60, second.Health);
 	}
 }

@@ -31,6 +31,8 @@ public class Bullet : MonoBehaviour {
 
   void OnTriggerEnter(Collider other) 
   {
+    if (waitingForDestruction) return;
+
     Unit otherUnit = other.GetComponent<Unit>();
     Bullet otherBullet = other.GetComponent<Bullet>();
     if (otherUnit != Owner && (otherBullet == null || otherBullet.Owner != Owner))

@@ -118,9 +118,9 @@ public class FXController : MonoBehaviour
     {
         while (true)
         {
-            AudioClip track = musicAudioSource.clip;
-            // Select a random track without playing the same track twice
-            while (track == musicAudioSource.clip)
+            AudioClip track = MusicTracks[UnityEngine.Random.Range(0, MusicTracks.Length)];
+            // Select a random track without playing the same track twice, when there are others
+            while (track == musicAudioSource.clip && MusicTracks.Length > 1)
             {
                 track = MusicTracks[UnityEngine.Random.Range(0, MusicTracks.Length)];
             }
