@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using System.Xml;
 using System.Xml.Linq;
 using UnityEngine;
 
@@ -106,7 +105,7 @@ public class SpawnController : MonoBehaviour
 		{
 			EnemiesRemain += unit.Attribute("count").Value == "infinity" ? 0 : int.Parse(unit.Attribute("count").Value);
 		}
-		yield return new WaitForSeconds(int.Parse((wave.Attribute("startingSecond")).Value));
+		yield return new WaitForSeconds(int.Parse(wave.Attribute("startingSecond").Value));
 		foreach(XElement unit in wave.Elements())
 		{
 			var unitIds = unit.Attribute("id").Value.Split(',');
@@ -147,9 +146,6 @@ public class SpawnController : MonoBehaviour
 		DefendersDestPoints = GameObject.FindGameObjectsWithTag("DefendersDestPoint").ToList();
 
 		TextAsset XMLAssets = Resources.Load<TextAsset>("SpawnWaves");
-		var doc1 = new XmlDocument();
-			doc1.XmlResolver = null;
-			doc1.LoadXml(XMLAssets.text);
 		var level = (XElement)XDocument.Parse(XMLAssets.text).FirstNode;
 		XElement spawnWaves = level.Element(Application.loadedLevelName);
 		Resources.UnloadAsset(XMLAssets);
