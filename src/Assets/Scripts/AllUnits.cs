@@ -182,10 +182,7 @@ public class AllUnits : MonoBehaviour
 
     private System.Collections.IEnumerator DelayedSetMovindDefender(Defender newDefender)
     {
-        for (int i = 0; i <= 0; i++)
-        {
-            yield return new WaitForSeconds(0.2f);
-        }
+        yield return new WaitForSeconds(0.2f);
         movingDefender = newDefender;
     }
 
